@@ -76,7 +76,7 @@ namespace cinema_series3_upgrade
 
                 FtpWebRequest ftp = (FtpWebRequest)WebRequest.Create(new Uri(ftpFullPath));
                 ftp.Method = WebRequestMethods.Ftp.UploadFile;
-                ftp.Credentials = new NetworkCredential("jnior", "jnior");
+                ftp.Credentials = new NetworkCredential(this._username, this._password);
                 ftp.UsePassive = true;
                 ftp.UseBinary = true;
                 ftp.KeepAlive = false;
@@ -144,7 +144,7 @@ namespace cinema_series3_upgrade
         {
             if (_telnetClient == null)
             {
-                _telnetClient = new TelnetClient(this._targetIpAddress, "jnior", "jnior");
+                _telnetClient = new TelnetClient(this._targetIpAddress, this._username, this._password);
                 _telnetClient.Connect();
             }
 
@@ -209,7 +209,7 @@ namespace cinema_series3_upgrade
             // This is always true, because the field was set to null above.
             if (_telnetClient == null)
             {
-                _telnetClient = new TelnetClient(this._targetIpAddress, "jnior", "jnior");
+                _telnetClient = new TelnetClient(this._targetIpAddress, this._username, this._password);
                 _telnetClient.Connect();
                 this.AppendToLog("  Reboot Complete");
             }

@@ -124,7 +124,7 @@ namespace cinema_series3_upgrade
 
         internal void Close()
         {
-            this._tcpClient.Close();
+            this._tcpClient?.Close();
         }
     }
 }
