@@ -53,7 +53,7 @@ namespace cinema_series3_upgrade
                     Console.WriteLine(n.Name);
                     // Only the first matching entry is used, and the name must start at the
                     // archive root, because "flash/macro.csv" does not start with "macro". With no
-                    // match the name stays null and ExtractFile throws.
+                    // match the name stays null and ExtractFile returns null.
                     if (n.Name.StartsWith("macro") && n.Name.EndsWith(".csv"))
                     {
                         macroInputName = n.Name;
@@ -102,7 +102,7 @@ namespace cinema_series3_upgrade
                 while ((n = z.GetNextEntry()) != null)
                 {
                     Console.WriteLine(n.Name);
-                    if (remoteFileName.Equals(n.Name))
+                    if (n.Name.Equals(remoteFileName))
                     {
                         result = System.IO.Path.Combine(Application.StartupPath, Path.GetFileName(n.Name));
                         using (FileStream f = File.Create(result))

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -62,9 +63,8 @@ namespace cinema_series3_upgrade
         }
 
         /// <summary>
-        /// Returns true on success. Any failure is swallowed and gives false, except a cancelled
-        /// request, which is reported as success. Callers in this class ignore the result, so a
-        /// failed upload does not stop the upgrade.
+        /// Returns true on success. Any failure is thrown, so that it stops the upgrade, except a
+        /// cancelled request, which is reported as success.
         /// </summary>
         public bool UploadFile(String localFilePath, String remoteFilePath)
         {
@@ -116,6 +116,7 @@ namespace cinema_series3_upgrade
                         return true;
                     }
                 }
+                throw;
             }
             return result;
         }
@@ -152,8 +153,15 @@ namespace cinema_series3_upgrade
             this.ExtractIniFileInformation(series3Backup.JniorIniFile);
             this.UploadConfigIni();
             this.UploadCinemaJar();
-            this.UploadMacroFile(series3Backup.MacroFile);
-            this.UploadDevicesFile(series3Backup.DevicesFile);
+            // A backup without a root-level macro or devices file has none to upload.
+            if (series3Backup.MacroFile != null)
+            {
+                this.UploadMacroFile(series3Backup.MacroFile);
+            }
+            if (series3Backup.DevicesFile != null)
+            {
+                this.UploadDevicesFile(series3Backup.DevicesFile);
+            }
             // This runs after the macro and devices uploads. It reads the extracted jnior.ini, so
             // ExtractIniFileInformation must already have run.
             this.ModbusCheck(series3Backup);
@@ -196,23 +204,41 @@ namespace cinema_series3_upgrade
         }
 
         /// <summary>
-        /// reboot -f drops the session, so the old client is discarded. After a fixed one-second
-        /// wait a new login is tried. Connect throws if the unit is not yet listening on port 23.
+        /// reboot -f drops the session, so the old client is closed. A new login is then tried once
+        /// a second until the unit answers again, for up to two minutes.
         /// </summary>
         private void Reboot()
         {
             this.AppendToLog("  Send Reboot");
-            String result = this._telnetClient.Execute($"reboot -f");
+            String result;
+            try
+            {
+                result = this._telnetClient.Execute($"reboot -f");
+            }
+            catch (IOException e)
+            {
+                // The unit closes the session without a prompt.
+                result = e.Message;
+            }
+            this._telnetClient.Close();
             this._telnetClient = null;
             this.AppendToLog?.Invoke(result);
-            Thread.Sleep(1000);
-            // This is always true, because the field was set to null above.
-            if (_telnetClient == null)
+            DateTime deadline = DateTime.Now.AddMinutes(2);
+            while (_telnetClient == null)
             {
+                Thread.Sleep(1000);
                 _telnetClient = new TelnetClient(this._targetIpAddress, this._username, this._password);
-                _telnetClient.Connect();
-                this.AppendToLog("  Reboot Complete");
+                try
+                {
+                    _telnetClient.Connect();
+                }
+                catch (Exception e) when ((e is SocketException || e is IOException) && DateTime.Now < deadline)
+                {
+                    _telnetClient.Close();
+                    _telnetClient = null;
+                }
             }
+            this.AppendToLog("  Reboot Complete");
         }
 
         public void Dispose()

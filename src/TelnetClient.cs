@@ -46,13 +46,12 @@ namespace cinema_series3_upgrade
         }
 
         /// <summary>
-        /// The command echo is consumed first. The command text is then used as a regex, so
-        /// characters such as "." or "+" in it match loosely.
+        /// The command echo is consumed first, matched as the command's literal text.
         /// </summary>
         public String Execute(string command)
         {
             this.Send(command);
-            string echo = this.ReadTo($"{command}\r\n");
+            string echo = this.ReadTo(Regex.Escape(command) + "\r\n");
             string result = this.ReadToPrompt();
             var regex = new Regex(TelnetClient.PROMPT_PATTERN);
             var match = regex.Match(result);
@@ -71,8 +70,7 @@ namespace cinema_series3_upgrade
 
         /// <summary>
         /// Returns text up to and including the first match and keeps the rest buffered for the
-        /// next call. If the stream closes or a read fails, it returns the whole buffer without
-        /// clearing it.
+        /// next call. If the stream closes before a match or a read fails, it throws an IOException.
         /// </summary>
         public string ReadTo(string pattern)
         {
@@ -109,10 +107,11 @@ namespace cinema_series3_upgrade
                 }
 
             }
-            catch (Exception) 
+            catch (Exception e)
             {
+                throw new IOException($"Telnet read from {this._host} failed: {e.Message}", e);
             }
-            return _response.ToString();
+            throw new IOException($"{this._host} closed the telnet connection");
         }
 
         public void Send(string text)

@@ -2,7 +2,8 @@
 """Stand-in for the Series 4 unit that the tool upgrades; it is not the unit's own software.
 
 Serves FTP and telnet on 127.0.0.1 (ports 21 and 23, so it runs as root) with just what the
-upgrade uses: uploads into ROOT, a login, `registry -i FILE`, `reg KEY = VALUE` and `reboot -f`.
+upgrade uses: uploads into ROOT, a login, `registry -i FILE`, `reg KEY = VALUE` and `reboot -f`,
+after which telnet is down for a few seconds, as while the unit restarts.
 
 Usage: series4_unit.py ROOT [USER PASSWORD]    (user and password default to jnior)
 """
@@ -10,6 +11,7 @@ import os
 import socketserver
 import sys
 import threading
+import time
 
 from pyftpdlib.authorizers import DummyAuthorizer
 from pyftpdlib.handlers import FTPHandler
@@ -18,6 +20,7 @@ from pyftpdlib.servers import FTPServer
 ROOT = os.path.abspath(sys.argv[1])
 USER, PASSWORD = sys.argv[2:4] if len(sys.argv) > 3 else ("jnior", "jnior")
 PROMPT = "jnior /> "
+REBOOT_SECONDS = 3
 REGISTRY = {}
 
 
@@ -85,8 +88,24 @@ class TelnetSession(socketserver.StreamRequestHandler):
             if command == "reboot -f":
                 self.write("Rebooting...\r\n")
                 log("reboot: session closed")
+                threading.Thread(target=reboot, args=(self.server,)).start()
                 return
             self.write(answer(command) + "\r\n" + PROMPT)
+
+
+def serve_telnet():
+    socketserver.ThreadingTCPServer.allow_reuse_address = True
+    socketserver.ThreadingTCPServer.daemon_threads = True
+    telnet = socketserver.ThreadingTCPServer(("127.0.0.1", 23), TelnetSession)
+    threading.Thread(target=telnet.serve_forever, daemon=True).start()
+
+
+def reboot(telnet):
+    telnet.shutdown()
+    telnet.server_close()
+    time.sleep(REBOOT_SECONDS)
+    serve_telnet()
+    log("reboot: telnet is back")
 
 
 class UploadHandler(FTPHandler):
@@ -97,10 +116,7 @@ class UploadHandler(FTPHandler):
 def main():
     os.makedirs(os.path.join(ROOT, "temp"), exist_ok=True)
     os.makedirs(os.path.join(ROOT, "flash"), exist_ok=True)
-    socketserver.ThreadingTCPServer.allow_reuse_address = True
-    socketserver.ThreadingTCPServer.daemon_threads = True
-    telnet = socketserver.ThreadingTCPServer(("127.0.0.1", 23), TelnetSession)
-    threading.Thread(target=telnet.serve_forever, daemon=True).start()
+    serve_telnet()
     authorizer = DummyAuthorizer()
     authorizer.add_user(USER, PASSWORD, ROOT, perm="elradfmw")
     UploadHandler.authorizer = authorizer

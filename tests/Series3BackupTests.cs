@@ -34,6 +34,11 @@ namespace cinema_series3_upgrade.Tests
             Assert.Equal("macro_1.csv", Path.GetFileName(backup.MacroFile));
             Assert.Equal("macro one", File.ReadAllText(backup.MacroFile));
             Assert.Equal("devices one", File.ReadAllText(backup.DevicesFile));
+
+            backup = new Series3Backup(Backups.Create("flash/jnior.ini", "", "flash/devices.csv", "not this one"));
+            backup.Process();
+            Assert.Null(backup.MacroFile);
+            Assert.Null(backup.DevicesFile);
         }
 
         [Fact]
