@@ -94,7 +94,7 @@ namespace cinema_series3_upgrade
         /// </summary>
         private String ExtractFile(String remoteFileName)
         {
-            var result = (String)null;
+            String result = null;
             using (ZipInputStream z = new ZipInputStream(File.Open(this._pathToBackup, FileMode.Open, FileAccess.Read, FileShare.Read)))
             {
                 ZipEntry n;

@@ -126,14 +126,13 @@ namespace cinema_series3_upgrade
         /// </summary>
         private void UploadProgressChanged(object sender, UploadProgressChangedEventArgs e)
         {
-            double progress = (double)e.BytesSent / (double)e.TotalBytesToSend;
+            double progress = (double)e.BytesSent / e.TotalBytesToSend;
             this.AppendToLog?.Invoke($"{e.BytesSent} / {e.TotalBytesToSend} = {progress:0.0%}");
         }
 
         internal String IngestIni(String remoteIni)
         {
-            String responseText = _telnetClient.Execute($"registry -i {remoteIni}");
-            return responseText;
+            return _telnetClient.Execute($"registry -i {remoteIni}");
         }
 
         /// <summary>
@@ -213,7 +212,7 @@ namespace cinema_series3_upgrade
             String result;
             try
             {
-                result = this._telnetClient.Execute($"reboot -f");
+                result = this._telnetClient.Execute("reboot -f");
             }
             catch (IOException e)
             {

@@ -38,11 +38,11 @@ namespace cinema_series3_upgrade
             this._tcpClient = new TcpClient(_host, 23);
             this._stream = _tcpClient.GetStream();
             _writeStream = new StreamWriter(_stream);
-            string login = this.ReadTo(TelnetClient.LOGIN_PATTERN);
+            this.ReadTo(TelnetClient.LOGIN_PATTERN);
             this.Send(_username);
-            string password = this.ReadTo(TelnetClient.PASSWORD_PATTERN);
+            this.ReadTo(TelnetClient.PASSWORD_PATTERN);
             this.Send(_password);
-            string prompt = this.ReadToPrompt();
+            this.ReadToPrompt();
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace cinema_series3_upgrade
         public String Execute(string command)
         {
             this.Send(command);
-            string echo = this.ReadTo(Regex.Escape(command) + "\r\n");
+            this.ReadTo(Regex.Escape(command) + "\r\n");
             string result = this.ReadToPrompt();
             var regex = new Regex(TelnetClient.PROMPT_PATTERN);
             var match = regex.Match(result);
